@@ -1,0 +1,10 @@
+namespace CymeVan
+{
+    /// <summary>
+    /// Elevators have only an idle animation.
+    /// </summary>
+    enum ElevatorAnim
+    {
+        Idle = 0,
+    };
+}

@@ -1,0 +1,11 @@
+namespace CymeVan
+{
+    /// <summary>
+    /// Keys for network session properties.
+    /// </summary>
+    public enum SessionProperty
+    {
+        CompiledDay,
+        GameType,
+    };
+}
