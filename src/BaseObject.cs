@@ -177,7 +177,7 @@ namespace CymeVan
 					// The grave animation bounces between frames 5 and 8: on reaching 9 it steps
 					// back to 8 and reverses, and once it has bounced, reaching 5 sends it forward
 					// again from 6.
-					if(m_Type == ObjectType.Player && m_CurrentAnim == (int)PlayerAnimations.GRAVE)
+					if(m_Type == ObjectType.Player && m_CurrentAnim == (int)PlayerAnim.VictoryDance)
 					{
 						if(m_Frame == 9)
 						{

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 #endif
 using System;
-using CrossBuildXNA;
 
 namespace CymeVan
 {
@@ -393,7 +392,7 @@ namespace CymeVan
                                 if (global.m_ActiveGameInfo.m_Players[i] != null)
                                 {
                                     if (!global.m_ActiveGameInfo.m_Players[i].m_Dead &&
-                                        global.m_ActiveGameInfo.m_Players[i].QueryCurrentAnim() == CrossBuildXNA.Graphics.NamedModel.Animation.Dance)
+                                        global.m_ActiveGameInfo.m_Players[i].QueryCurrentAnim() == (int)PlayerAnim.VictoryDance)
                                     {
                                         global.m_ActiveGameInfo.m_Stats_PlayerCatchFireTimes[i] = global.m_ActiveGameInfo.m_TimeSinceRoundStarted;
                                         global.m_ActiveGameInfo.m_Stats_Survived[i] = true;

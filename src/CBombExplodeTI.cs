@@ -47,6 +47,11 @@ namespace CymeVan
 		public static int BombExplodeTilesMinWidth = 13;
 		public static int BombExplodeTilesMinHeight = 14;
 
+		public enum BombExplodeAnims
+		{
+			Explode = 0,
+		};
+
 		public static TilesInfo TI;
 
 		/// <summary>

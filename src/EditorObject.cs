@@ -33,7 +33,12 @@ namespace CymeVan
         Flag8 = 24,
         Flag9 = 25,
         MineMarker = 26,
-        FinishLine = 27
+        FinishLine = 27,
+        Mine_0, Mine_1, Mine_2, Mine_3, Mine_4, Mine_5, Mine_6, Mine_7, Mine_8, Mine_9,
+        Gas_CenterUp = Mine_0,
+        Gas_EdgeUnknown = Mine_9,
+        Empty = Clear,
+        NONE = -1,
 
     };
 

@@ -1,3 +1,4 @@
+using game = CymeVan.global;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -15,6 +15,9 @@ namespace CymeVan
             Right,
             Up,
             BurningInPlace,
+            HorizontalStart = Right,
+            VerticalStart = Down,
+            VerticalStartUp = Up,
         };
 
         protected int m_Life;

@@ -1,3 +1,4 @@
+using WelmeLiaGame = CymeVan.global;
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

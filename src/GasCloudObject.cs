@@ -1,3 +1,4 @@
+using game = CymeVan.global;
 using System;
 
 using Microsoft.Xna.Framework;
@@ -110,7 +111,7 @@ namespace CymeVan
 	        {
                 // A player in evade mode within 8 units of the cloud on every axis ignites it. The
                 // distance must be nonzero, so an exactly matching position does not count.
-                if (game.m_ActiveGameInfo.m_Players[k] != null && game.m_ActiveGameInfo.m_Players[k].QueryCurrentAnim() == (int)PlayerObject.Animations.Anim_EvadeMode)
+                if (game.m_ActiveGameInfo.m_Players[k] != null && game.m_ActiveGameInfo.m_Players[k].QueryCurrentAnim() == (int)PlayerAnim.RunOnFire)
                 {
                     float x = m_PosX - game.m_ActiveGameInfo.m_Players[k].QueryPosX();
                     float y = m_PosY - game.m_ActiveGameInfo.m_Players[k].QueryPosY();

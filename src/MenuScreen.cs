@@ -60,6 +60,12 @@ namespace CymeVan
             m_ForceOnSelectEntryCall = false;
             m_LockStepAllFourInputs = true;
         }
+        /// <summary>
+        /// The title is not drawn; menus draw their own headings.
+        /// </summary>
+        public MenuScreen(string title) : this()
+        {
+        }
 
 
         /// <summary>
@@ -68,6 +74,10 @@ namespace CymeVan
         public int AddMenuEntry(string name)
         {
             return AddMenuEntry(name, null, null, null, "");
+        }
+        public int AddMenuEntry(string name, EventHandler<MenuInputEventArgs> OnSelect)
+        {
+            return AddMenuEntry(name, OnSelect, null, null, "");
         }
         public int AddMenuEntry(string name, EventHandler<MenuInputEventArgs> OnSelect, EventHandler<MenuInputEventArgs> OnLeft, EventHandler<MenuInputEventArgs> OnRight)
         {

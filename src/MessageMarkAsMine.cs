@@ -1,32 +1,57 @@
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
 
 namespace CymeVan
 {
+    /// <summary>
+    /// Sets or clears a mine mark on a tile, sent reliably to all.
+    /// </summary>
     public class MessageMarkAsMine : NetMessage
     {
+        public int map;
+        public int tx, ty;
+        /// <summary>
+        /// True sets the mark and false clears it, so one message does both.
+        /// </summary>
+        public bool mark;
+
+        /// <summary>
+        /// Defaults point at tile 0,0 of map 0 with the mark cleared.
+        /// </summary>
         public MessageMarkAsMine()
         {
-            m_messagetype = (uint)NETMESSAGES.NM_MarkAsMine;
+            map = 0;
+            tx = 0;
+            ty = 0;
+            mark = false;
+
+            type = (byte)MessageType.MARKASMINE;
+            reliable = (byte)MessageReliability.RELIABLE;
+            forward = (byte)MessageReliability.RELIABLE;
         }
-        /// <summary>
-        /// The sender ID is a 64-bit value, so it must be written and read as an Int64.
-        /// </summary>
-        public long m_OrigSenderID;
-        /// <summary>
-        /// The base header comes first, then the original sender's ID.
-        /// </summary>
-        public override void WritePacket(PacketWriter writer)
+
+        public override PacketWriter WritePacket(PacketWriter packetWriter)
         {
-            base.WritePacket(writer);
-            writer.Write(m_OrigSenderID);
+            packetWriter = base.WritePacket(packetWriter);
+
+            packetWriter.Write(map);
+            packetWriter.Write(tx);
+            packetWriter.Write(ty);
+            packetWriter.Write(mark);
+
+            return packetWriter;
         }
-        public override void ReadPacket(PacketReader reader)
+
+        /// <summary>
+        /// Order map, tx, ty, mark must match WritePacket.
+        /// </summary>
+        public override void ReadPacket(PacketReader packetReader)
         {
-            base.ReadPacket(reader);
-            m_OrigSenderID = reader.ReadInt64();
+            base.ReadPacket(packetReader);
+
+            map = packetReader.ReadInt32();
+            tx = packetReader.ReadInt32();
+            ty = packetReader.ReadInt32();
+            mark = packetReader.ReadBoolean();
         }
     }
 }

@@ -1,48 +1,55 @@
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
 
 namespace CymeVan
 {
     /// <summary>
-    /// This class is in MessageDropBomb.cs but is the bomb request message. The field order in
-    /// Write and Read must match exactly.
+    /// Asks for a bomb at a tile; sent reliably, but forwarded unreliably to others.
     /// </summary>
     public class MessageRequestBomb : NetMessage
     {
-        public MessageRequestBomb()
-        {
-            m_messagetype = (uint)NETMESSAGES.NM_RequestBomb;
-        }
-
-        public bool m_jump;
-        public int m_jumpxcount;
-        public int m_jumpycount;
-        public int m_burstcount;
-        public int m_powercount;
+        public int map;
+        public int tx, ty;
+        public int range;
 
         /// <summary>
-        /// Fields are written after the base header in a fixed order: the jump flag, then four
-        /// 32-bit counts. ReadPacket must read them in the same sequence.
+        /// All fields start at zero, so an unfilled request points at tile 0,0 of map 0 with no
+        /// range.
         /// </summary>
-        public override void WritePacket(PacketWriter writer)
+        public MessageRequestBomb()
         {
-            base.WritePacket(writer);
-            writer.Write(m_jump);
-            writer.Write(m_jumpxcount);
-            writer.Write(m_jumpycount);
-            writer.Write(m_burstcount);
-            writer.Write(m_powercount);
-       }
-        public override void ReadPacket(PacketReader reader)
+            map = 0;
+            tx = 0;
+            ty = 0;
+            range = 0;
+
+            type = (byte)MessageType.REQUESTBOMB;
+            reliable = (byte)MessageReliability.RELIABLE;
+            forward = (byte)MessageReliability.UNRELIABLE;
+        }
+
+        public override PacketWriter WritePacket(PacketWriter packetWriter)
         {
-            base.ReadPacket(reader);
-            m_jump = reader.ReadBoolean();
-            m_jumpxcount = reader.ReadInt32();
-            m_jumpycount = reader.ReadInt32();
-            m_burstcount = reader.ReadInt32();
-            m_powercount = reader.ReadInt32();
+            packetWriter = base.WritePacket(packetWriter);
+
+            packetWriter.Write(map);
+            packetWriter.Write(tx);
+            packetWriter.Write(ty);
+            packetWriter.Write(range);
+
+            return packetWriter;
+        }
+
+        /// <summary>
+        /// Order map, tx, ty, range must match WritePacket.
+        /// </summary>
+        public override void ReadPacket(PacketReader packetReader)
+        {
+            base.ReadPacket(packetReader);
+
+            map = packetReader.ReadInt32();
+            tx = packetReader.ReadInt32();
+            ty = packetReader.ReadInt32();
+            range = packetReader.ReadInt32();
         }
     }
 }

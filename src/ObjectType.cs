@@ -17,6 +17,9 @@ namespace CymeVan
         PowerUp = 8,
         GasCloud = 9,
         NumTypes = 10,
-        DamagedBlock = 11
+        DamagedBlock = 11,
+        Empty = None,
+        Nothing = None,
+        Unknown = None
     };
 }

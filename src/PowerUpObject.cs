@@ -1,19 +1,5 @@
 namespace CymeVan
 {
-    public enum PowerType
-    {
-        None,
-        MoreBombs,
-        BiggerBlast,
-        Detonator,
-        Gas,
-        SpeedBoost,
-        Disease,
-        Reverse,
-        Ghost,
-        Skull
-    }
-    
 	public class PowerUpObject : BaseObject
 	{
         private enum PowerUpAnim

@@ -482,6 +482,11 @@ namespace CymeVan
             spriteBatch.End();
         }
 
+        public float DrawMenuBackground(float w, float h)
+        {
+            return DrawMenuBackground(w, h, 245);
+        }
+
          public float DrawMenuBackground(float w, float h, byte TransitionAlpha)
         {
             return DrawMenuBackground(w, h, TransitionAlpha, 0, 0);

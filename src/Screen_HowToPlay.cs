@@ -24,7 +24,7 @@ namespace CymeVan
         {
             // Create our menu entries.
 
-            MenuEntry CurrEntry;
+            int CurrEntry;
             
             CurrEntry = AddMenuEntry( "Explosive Gas" );
 

@@ -300,7 +300,7 @@ namespace CymeVan
                     ScreenManager.AddScreen(new Screen_PressStart());
                     // Static event subscription; the handler is only added once here and is never
                     // removed in the code shown.
-                    NetworkSession.InviteAccepted += new EventHandler<InviteAcceptedEventArgs>(ScreenManager.Game.m_ActiveGameInfo.OnInviteAccepted);
+                    NetworkSession.InviteAccepted += new EventHandler<InviteAcceptedEventArgs>(global.m_ActiveGameInfo.OnInviteAccepted);
                 }
             }
         }

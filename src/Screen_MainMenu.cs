@@ -1,3 +1,4 @@
+using game = CymeVan.global;
 using System;
 
 using Microsoft.Xna.Framework;

@@ -84,6 +84,23 @@ namespace CymeVan
 
         public static int MAX_ELEVATORS = 40;
 
+        public static int NUM_BLOCK_SIDES = 4;
+
+        /// <summary>
+        /// Player looks by index into m_PlayerTextures, the same order BaseObject uses for teams.
+        /// </summary>
+        public enum COLORS
+        {
+            BLUE = 0,
+            YELLOW = 1,
+            GREEN = 2,
+            ORANGE = 3,
+            PINK = 4,
+            RED = 5,
+            BLACK = 6,
+            WHITE = 7,
+        };
+
         //gas
         public static int TOTALTIMETOEXPLODE = 4;
         public static float m_FlameSpreadTime = (1.0f / 12.0f);

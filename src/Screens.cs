@@ -1,3 +1,4 @@
+using GameConstants = CymeVan.global;
 using System;
 using System.Text;
 using Microsoft.Xna.Framework;

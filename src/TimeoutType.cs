@@ -7,6 +7,7 @@ namespace CymeVan
     {
         BombsGas = 0,
         Bombs = 1,
-        Gas = 2
+        Gas = 2,
+        Balanced = BombsGas
     };
 }

@@ -1,6 +1,5 @@
 namespace CymeVan
 {
-#if WINDOWS
     public struct UserBuiltLevel
     {
         public string m_Name;
@@ -11,5 +10,4 @@ namespace CymeVan
         public EditorObject[,,] m_Tiles; // width,maps,height
         public int[,,] m_ExtraNumber; // width,maps,height
     }
-#endif
 }

@@ -1,0 +1,10 @@
+namespace CymeVan
+{
+    /// <summary>
+    /// Menu title texts.
+    /// </summary>
+    public static class Protocol
+    {
+        public static string s_MainMenuText = "Main Menu";
+    }
+}
