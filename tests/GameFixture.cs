@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CymeVan.Tests
+{
+    /// <summary>
+    /// Runs the one game a test process may hold, started as Program.Main starts it, on its own
+    /// thread; tests hand it work that runs between its frames.
+    /// </summary>
+    public class GameFixture : IDisposable
+    {
+        readonly ConcurrentQueue<Action> m_Work = new ConcurrentQueue<Action>();
+        readonly Thread m_Thread;
+
+        class Pump : GameComponent
+        {
+            readonly ConcurrentQueue<Action> m_Work;
+            public Pump(Game game, ConcurrentQueue<Action> work) : base(game) { m_Work = work; UpdateOrder = 1000; }
+            public override void Update(GameTime gameTime)
+            {
+                Action action;
+                if (m_Work.TryDequeue(out action))
+                    action();
+            }
+        }
+
+        public GameFixture()
+        {
+            m_Thread = new Thread(delegate ()
+            {
+                global.InitGlobals();
+                global.m_ActiveGameInfo = new GameInfo();
+                Program.game = new ExplosiveGasGame();
+                Program.game.Components.Add(new Pump(Program.game, m_Work));
+                Program.game.Run();
+            });
+            m_Thread.Start();
+            Assert.True(WaitUntil(() => Screen<Screen_PressStart>() != null));
+        }
+
+        /// <summary>Runs f on the game's thread after its screens' update for that frame.</summary>
+        public T Run<T>(Func<T> f)
+        {
+            TaskCompletionSource<T> result = new TaskCompletionSource<T>();
+            m_Work.Enqueue(delegate ()
+            {
+                try { result.SetResult(f()); }
+                catch (Exception e) { result.SetException(e); }
+            });
+            Assert.True(result.Task.Wait(TimeSpan.FromSeconds(30)), "the game stopped running");
+            return result.Task.Result;
+        }
+
+        public void Run(Action a)
+        {
+            Run(() => { a(); return 0; });
+        }
+
+        /// <summary>Checks the condition once a frame, for up to ten seconds.</summary>
+        public bool WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                if (Run(condition))
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The first screen of type T on the stack; call it on the game's thread.</summary>
+        public static T Screen<T>() where T : GameScreen
+        {
+            return Array.Find(Program.game.screenManager.GetScreens(), s => s is T) as T;
+        }
+
+        public T Find<T>() where T : GameScreen
+        {
+            return Run(() => Screen<T>());
+        }
+
+        public void Dispose()
+        {
+            Run(() => Program.game.Exit());
+            m_Thread.Join();
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}
