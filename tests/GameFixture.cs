@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,7 +14,8 @@ namespace CymeVan.Tests
 {
     /// <summary>
     /// Runs the one game a test process may hold, started as Program.Main starts it, on its own
-    /// thread; tests hand it work that runs between its frames.
+    /// thread, with the gamepad stand-in attached first; tests hand it work that runs between its
+    /// frames and press keys through MonoGame's own keyboard state.
     /// </summary>
     public class GameFixture : IDisposable
     {
@@ -32,6 +36,7 @@ namespace CymeVan.Tests
 
         public GameFixture()
         {
+            Type.GetType("StartupHook, GamepadHook").GetMethod("Initialize").Invoke(null, null);
             m_Thread = new Thread(delegate ()
             {
                 global.InitGlobals();
@@ -42,7 +47,13 @@ namespace CymeVan.Tests
             });
             m_Thread.Start();
             Assert.True(WaitUntil(() => Screen<Screen_PressStart>() != null));
+            StartScreens = Run(() => Array.ConvertAll(Program.game.screenManager.GetScreens(), s => s.GetType()));
+            StartedInReplay = Run(() => global.m_ActiveGameInfo.m_InReplayMode);
         }
+
+        /// <summary>The screen stack once Press Start first showed, and whether the demo ran.</summary>
+        public Type[] StartScreens { get; private set; }
+        public bool StartedInReplay { get; private set; }
 
         /// <summary>Runs f on the game's thread after its screens' update for that frame.</summary>
         public T Run<T>(Func<T> f)
@@ -77,6 +88,39 @@ namespace CymeVan.Tests
         public static T Screen<T>() where T : GameScreen
         {
             return Array.Find(Program.game.screenManager.GetScreens(), s => s is T) as T;
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Run(delegate () { });
+        }
+
+        static readonly List<Keys> s_Keys = (List<Keys>)typeof(Keyboard)
+            .GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        /// <summary>Holds the keys down for the given frames, then lets them go.</summary>
+        public void Hold(int frames, params Keys[] keys)
+        {
+            Run(() => s_Keys.AddRange(keys));
+            Frames(frames);
+            Run(() => s_Keys.RemoveAll(k => Array.IndexOf(keys, k) >= 0));
+            Frames(2);
+        }
+
+        public void Press(params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+                Hold(2, key);
+        }
+
+        /// <summary>Leaves whatever runs for the title's Press Start, then goes to the main menu.</summary>
+        public void ToMainMenu()
+        {
+            Run(() => LoadingScreen.Load(Program.game.screenManager, Program.game.LoadPressStartScreen, false, null, -1));
+            Assert.True(WaitUntil(() => Screen<Screen_PressStart>() != null));
+            Press(Keys.Enter, Keys.Enter);
+            Assert.True(WaitUntil(() => Screen<Screen_MainMenu>() != null));
         }
 
         public T Find<T>() where T : GameScreen

@@ -15,9 +15,8 @@ namespace CymeVan.Tests
         [Fact]
         public void StartReachesPressStartOverTheDemo()
         {
-            Assert.NotNull(m_Game.Find<Screen_PressStart>());
-            Assert.NotNull(m_Game.Find<Screen_Background>());
-            Assert.True(m_Game.Run(() => global.m_ActiveGameInfo.m_InReplayMode));
+            Assert.Equal(new[] { typeof(Screen_InitialLoad), typeof(Screen_Background), typeof(Screen_PressStart) }, m_Game.StartScreens);
+            Assert.True(m_Game.StartedInReplay);
         }
     }
 }
