@@ -73,10 +73,10 @@ namespace CymeVan.Tests
             Run(() => { a(); return 0; });
         }
 
-        /// <summary>Checks the condition once a frame, for up to ten seconds.</summary>
-        public bool WaitUntil(Func<bool> condition)
+        /// <summary>Checks the condition once a frame, by default for up to ten seconds.</summary>
+        public bool WaitUntil(Func<bool> condition, int frames = 600)
         {
-            for (int i = 0; i < 600; i++)
+            for (int i = 0; i < frames; i++)
             {
                 if (Run(condition))
                     return true;

@@ -60,5 +60,93 @@ namespace CymeVan.Tests
             m_Game.Press(Keys.A);
             Assert.True(m_Game.WaitUntil(() => Info.m_ObjectManager.CountBombsByPlayer(human.QueryPlayerNum()) == 1));
         }
+    
+        void SetOnFire(PlayerObject player)
+        {
+            m_Game.Run(() => new MessageSetOnFire { player = player.QueryPlayerNum(), map = player.QueryMap(), tx = player.QueryTileX(), ty = player.QueryTileY() }.Send());
+        }
+
+        [Fact]
+        public void TheLastPlayerStandingWinsAndTheLobbyReturns()
+        {
+            ToLobby();
+            StartWithAIs();
+            PlayerObject[] players = Players();
+            foreach (PlayerObject player in players.Take(7))
+                SetOnFire(player);
+
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null, 1500));
+            Assert.Equal(1, players[7].m_Wins);
+            Assert.All(players.Take(7), p => Assert.Equal(0, p.m_Wins));
+            Assert.False(m_Game.Run(() => Info.m_RoundStarted));
+        }
+    
+        [Fact]
+        public void YEndsARoundThatOnlyAIsAreLeftIn()
+        {
+            ToLobby();
+            StartWithAIs();
+            PlayerObject human = Players()[0];
+            SetOnFire(human);
+            Assert.True(m_Game.WaitUntil(() => human.m_IsAGhost, 900));
+
+            m_Game.Press(Keys.Y);
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
+            Assert.All(Players(), p => Assert.Equal(0, p.m_Wins));
+        }
+
+        [Fact]
+        public void EscapePausesTheRoundAndEndGameEndsIt()
+        {
+            ToLobby();
+            StartWithAIs();
+            m_Game.Press(Keys.Escape);
+            Screen_Options options = m_Game.Find<Screen_Options>();
+            Assert.NotNull(options);
+            Assert.True(KeyInput.DEBUG_ISPAUSED);
+            Assert.Equal("End Game", m_Game.Run(() => options.MenuEntries.Last()));
+
+            m_Game.Press(Keys.Up, Keys.Enter);
+            Assert.Equal("Are you sure you want to end this round?", m_Game.Find<MessageBoxScreen>().m_Message);
+            m_Game.Press(Keys.Enter);
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
+        }
+
+        [Fact]
+        public void AMinefieldRoundIsWonByReachingTheRightEdge()
+        {
+            ToLobby();
+            m_Game.Press(Keys.Down, Keys.Down, Keys.Down, Keys.Right);
+            Assert.Equal(GameType.Minefield, m_Game.Run(() => Info.m_GameType));
+            Assert.Equal(2, m_Game.Run(() => Info.m_MapNumber[(int)GameType.Minefield]));
+
+            m_Game.Press(Keys.Up, Keys.Up, Keys.Up, Keys.Enter);
+            Assert.True(m_Game.WaitUntil(() => Info.m_RoundStarted));
+            Assert.Equal(23, m_Game.Run(() => Info.MAP_WIDTH));
+            // A tile can be picked twice, so there may be fewer mines than asked for.
+            Assert.InRange(m_Game.Run(() => CountMines()), 1, m_Game.Run(() => Info.m_NumMines));
+
+            // Clear the keyboard player's row and walk it to the finish.
+            PlayerObject human = Players()[0];
+            m_Game.Run(delegate ()
+            {
+                for (int x = 0; x < Info.MAP_WIDTH; x++)
+                    Info.m_GameBoard.SetTileMine(0, x, human.QueryTileY(), false);
+            });
+            m_Game.Run(() => global.m_SaveInfo.m_BestTimes[Info.m_NumMines / 10 - 1] = SaveInfo.UNSET_TIME);
+            m_Game.Hold(400, Keys.Right);
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
+            Assert.Equal(1, human.m_Wins);
+            Assert.True(m_Game.Run(() => global.m_SaveInfo.m_BestTimes[Info.m_NumMines / 10 - 1]) < SaveInfo.UNSET_TIME);
+        }
+
+        static int CountMines()
+        {
+            int mines = 0;
+            for (int x = 0; x < Info.MAP_WIDTH; x++)
+                for (int y = 0; y < Info.MAP_HEIGHT; y++)
+                    mines += Info.m_GameBoard.IsTileMined(0, x, y) ? 1 : 0;
+            return mines;
+        }
     }
 }
