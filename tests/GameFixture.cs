@@ -123,6 +123,14 @@ namespace CymeVan.Tests
             Assert.True(WaitUntil(() => Screen<Screen_MainMenu>() != null));
         }
 
+        /// <summary>Main menu, Play Game: the lobby, with the keyboard player on slot 6.</summary>
+        public void ToLobby()
+        {
+            ToMainMenu();
+            Press(Keys.Enter);
+            Assert.True(WaitUntil(() => Screen<Screen_InGame_Lobby>() != null));
+        }
+
         public T Find<T>() where T : GameScreen
         {
             return Run(() => Screen<T>());

@@ -24,14 +24,6 @@ namespace CymeVan.Tests
             return m_Game.Run(() => Info.m_Players.Where(p => p != null).ToArray());
         }
 
-        /// <summary>Main menu, Play Game: the lobby with the keyboard player on slot 6.</summary>
-        void ToLobby()
-        {
-            m_Game.ToMainMenu();
-            m_Game.Press(Keys.Enter);
-            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
-        }
-
         /// <summary>Start Game, accepting the offer of AIs.</summary>
         void StartWithAIs()
         {
@@ -44,7 +36,7 @@ namespace CymeVan.Tests
         [Fact]
         public void PlayGameFillsTheRoundWithAIsAndTheKeyboardPlayerWalksAndBombs()
         {
-            ToLobby();
+            m_Game.ToLobby();
             PlayerObject human = Assert.Single(Players());
             Assert.Equal(6, human.m_ControllerNum);
 
@@ -67,24 +59,24 @@ namespace CymeVan.Tests
         }
 
         [Fact]
-        public void TheLastPlayerStandingWinsAndTheLobbyReturns()
+        public void AIsWalkAndDropBombs()
         {
-            ToLobby();
+            m_Game.ToLobby();
             StartWithAIs();
-            PlayerObject[] players = Players();
-            foreach (PlayerObject player in players.Take(7))
-                SetOnFire(player);
-
-            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null, 1500));
-            Assert.Equal(1, players[7].m_Wins);
-            Assert.All(players.Take(7), p => Assert.Equal(0, p.m_Wins));
-            Assert.False(m_Game.Run(() => Info.m_RoundStarted));
+            PlayerObject[] ais = Players().Where(p => p.m_ControllerNum == -1).ToArray();
+            int[] start = m_Game.Run(() => ais.Select(p => p.QueryPosX() + 1000 * p.QueryPosY()).ToArray());
+            bool bombed = false;
+            for (int frame = 0; frame < 300 && !bombed; frame++)
+                bombed = m_Game.Run(() => ais.Any(p => Info.m_ObjectManager.CountBombsByPlayer(p.QueryPlayerNum()) > 0));
+            Assert.True(bombed);
+            int[] now = m_Game.Run(() => ais.Select(p => p.QueryPosX() + 1000 * p.QueryPosY()).ToArray());
+            Assert.True(now.Where((position, i) => position != start[i]).Count() >= 4);
         }
-    
+
         [Fact]
         public void YEndsARoundThatOnlyAIsAreLeftIn()
         {
-            ToLobby();
+            m_Game.ToLobby();
             StartWithAIs();
             PlayerObject human = Players()[0];
             SetOnFire(human);
@@ -98,7 +90,7 @@ namespace CymeVan.Tests
         [Fact]
         public void EscapePausesTheRoundAndEndGameEndsIt()
         {
-            ToLobby();
+            m_Game.ToLobby();
             StartWithAIs();
             m_Game.Press(Keys.Escape);
             Screen_Options options = m_Game.Find<Screen_Options>();
@@ -115,7 +107,7 @@ namespace CymeVan.Tests
         [Fact]
         public void AMinefieldRoundIsWonByReachingTheRightEdge()
         {
-            ToLobby();
+            m_Game.ToLobby();
             m_Game.Press(Keys.Down, Keys.Down, Keys.Down, Keys.Right);
             Assert.Equal(GameType.Minefield, m_Game.Run(() => Info.m_GameType));
             Assert.Equal(2, m_Game.Run(() => Info.m_MapNumber[(int)GameType.Minefield]));

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace CymeVan.Tests
+{
+    /// <summary>
+    /// The rules of a round, on an open two-floor level laid out by each test and played by the
+    /// two keyboard players (slots 6 and 7).
+    /// </summary>
+    [Collection("game")]
+    public class RoundRulesTests
+    {
+        readonly GameFixture m_Game;
+
+        public RoundRulesTests(GameFixture game)
+        {
+            m_Game = game;
+        }
+
+        static GameInfo Info { get { return global.m_ActiveGameInfo; } }
+
+        /// <summary>
+        /// Starts a round on an empty two-floor level, edited first. The keyboard's first player
+        /// takes slot 0 and spawns at (2,4) on the ground floor; its second, added on Manage
+        /// Players' second spot, takes slot 2 and spawns at (12,4) upstairs.
+        /// </summary>
+        void StartRound(Action<UserBuiltLevel> edit)
+        {
+            UserBuiltLevel level = new UserBuiltLevel { m_Name = "Test", m_BG = 0, m_Maps = 2, m_Width = 15, m_Height = 9 };
+            level.m_Tiles = new EditorObject[2, 15, 9];
+            level.m_ExtraNumber = new int[2, 15, 9];
+            int[,] spawns = { { 0, 2, 4 }, { 1, 14, 0 }, { 1, 12, 4 }, { 1, 14, 8 }, { 1, 7, 0 }, { 1, 7, 8 }, { 1, 0, 0 }, { 1, 0, 8 } };
+            for (int i = 0; i < 8; i++)
+            {
+                level.m_Tiles[spawns[i, 0], spawns[i, 1], spawns[i, 2]] = EditorObject.SpawnPoint;
+                level.m_ExtraNumber[spawns[i, 0], spawns[i, 1], spawns[i, 2]] = i;
+            }
+            edit(level);
+
+            m_Game.ToLobby();
+            UserBuiltLevel saved = m_Game.Run(() => global.m_GameLevels[0]);
+            m_Game.Run(delegate ()
+            {
+                global.m_GameLevels[0] = level;
+                GameTypes.Setup();
+            });
+            // Manage Players: the keyboard's second player joins.
+            m_Game.Press(Keys.Down, Keys.Enter, Keys.Down, Keys.Enter, Keys.Escape, Keys.Up, Keys.Enter);
+            Assert.True(m_Game.WaitUntil(() => Info.m_RoundStarted && GameFixture.Screen<Screen_InGame_Lobby>() == null));
+            m_Game.Run(() => global.m_GameLevels[0] = saved);
+            Assert.NotNull(Player(6));
+            Assert.NotNull(Player(7));
+        }
+
+        static PlayerObject Player(int controller)
+        {
+            return Info.m_Players.FirstOrDefault(p => p != null && p.m_ControllerNum == controller);
+        }
+
+        void DropBomb(int map, int tx, int ty, int range, float fuse)
+        {
+            m_Game.Run(() => new MessageDropBomb { map = map, tx = tx, ty = ty, range = range, TimeToExplode = fuse }.Send());
+        }
+
+        /// <summary>Every tile of the ground floor's row 4 that held a flame, over the frames given.</summary>
+        HashSet<int> FlamesInRow(int map, int row, int frames)
+        {
+            HashSet<int> seen = new HashSet<int>();
+            for (int f = 0; f < frames; f++)
+            {
+                m_Game.Run(delegate ()
+                {
+                    for (int x = 0; x < Info.MAP_WIDTH; x++)
+                        if (Info.m_GameBoard.GetTileObjectType(map, x, row) == ObjectType.Flame)
+                            seen.Add(x);
+                });
+            }
+            return seen;
+        }
+
+        [Fact]
+        public void FlamesReachTheBombsRangeAndStopAtASolidBlock()
+        {
+            StartRound(level => level.m_Tiles[0, 9, 6] = EditorObject.SolidBlock);
+            DropBomb(0, 9, 2, 3, 1);
+            DropBomb(0, 6, 6, 5, 1);
+            HashSet<int> row6 = FlamesInRow(0, 6, 150);
+            Assert.Contains(7, row6);
+            Assert.Contains(8, row6);
+            Assert.DoesNotContain(9, row6);
+            Assert.DoesNotContain(10, row6);
+            Assert.Contains(1, row6);
+            Assert.DoesNotContain(0, row6);
+        }
+    
+        [Fact]
+        public void TheLastPlayerStandingWinsAndTheLobbyReturns()
+        {
+            StartRound(level => { });
+            PlayerObject loser = m_Game.Run(() => Info.m_Players[2]), winner = m_Game.Run(() => Info.m_Players[0]);
+            m_Game.Run(() => new MessageSetOnFire { player = 2, map = loser.QueryMap(), tx = loser.QueryTileX(), ty = loser.QueryTileY() }.Send());
+
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null, 1500));
+            Assert.Equal(1, winner.m_Wins);
+            Assert.Equal(0, loser.m_Wins);
+            Assert.False(m_Game.Run(() => Info.m_RoundStarted));
+        }
+    }
+}
