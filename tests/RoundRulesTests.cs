@@ -108,5 +108,99 @@ namespace CymeVan.Tests
             Assert.Equal(0, loser.m_Wins);
             Assert.False(m_Game.Run(() => Info.m_RoundStarted));
         }
+    
+        ObjectType Tile(int map, int x, int y)
+        {
+            return m_Game.Run(() => Info.m_GameBoard.GetTileObjectType(map, x, y));
+        }
+
+        [Fact]
+        public void AFlameSetsOffAnotherBombAtOnce()
+        {
+            StartRound(level => { });
+            DropBomb(0, 5, 6, 2, 1);
+            DropBomb(0, 7, 6, 1, 4);
+            // Only the second bomb's flames reach (7,7); its own fuse is four seconds.
+            Assert.True(m_Game.WaitUntil(() => Info.m_GameBoard.GetTileObjectType(0, 7, 7) == ObjectType.Flame, 150));
+        }
+
+        [Fact]
+        public void ABurntCrateLeavesItsPowerUp()
+        {
+            StartRound(level => { });
+            m_Game.Run(() => Info.m_ObjectManager.AddBreakableBlock(9 * 16, 6 * 16, 0, PowerType.Bomb));
+            Assert.Equal(ObjectType.BreakableBlock, Tile(0, 9, 6));
+            DropBomb(0, 7, 6, 3, 1);
+            Assert.True(m_Game.WaitUntil(() => Info.m_GameBoard.GetTileObjectType(0, 9, 6) == ObjectType.PowerUp, 300));
+        }
+
+        [Fact]
+        public void PowerUpsGiveABombMoreRangeAndBeans()
+        {
+            StartRound(level => { });
+            PlayerObject player = m_Game.Run(() => Info.m_Players[0]);
+            foreach (PowerType power in new[] { PowerType.Bomb, PowerType.Gas, PowerType.Beans })
+            {
+                m_Game.Run(() => Info.m_ObjectManager.AddPowerUp(player.QueryTileX() * 16, player.QueryTileY() * 16, 0, power));
+                Assert.True(m_Game.WaitUntil(() => Info.m_GameBoard.GetTileObjectType(0, player.QueryTileX(), player.QueryTileY()) != ObjectType.PowerUp));
+            }
+            Assert.Equal((2, 2, 1), m_Game.Run(() => (player.m_NumBombs, player.m_Power, player.m_NumGas)));
+        }
+
+        [Fact]
+        public void BeansReleaseGasThatAFlameIgnites()
+        {
+            StartRound(level => { });
+            m_Game.Run(() => Info.m_Players[0].m_NumGas = 1);
+            m_Game.Press(Keys.S);
+            Assert.True(m_Game.WaitUntil(() => Info.m_GameBoard.IsTileGasFilled(0, 2, 4)));
+            Assert.Equal(0, m_Game.Run(() => Info.m_Players[0].m_NumGas));
+
+            // The bomb's own flames stop at (2,4); only the burning gas reaches beside it.
+            DropBomb(0, 2, 6, 2, 1);
+            Assert.True(m_Game.WaitUntil(() => Info.m_GameBoard.GetTileObjectType(0, 1, 4) == ObjectType.Flame ||
+                                              Info.m_GameBoard.GetTileObjectType(0, 3, 4) == ObjectType.Flame, 300));
+        }
+
+        [Fact]
+        public void AnElevatorLiftsAPlayerAndAHoleDropsOne()
+        {
+            StartRound(delegate (UserBuiltLevel level)
+            {
+                level.m_Tiles[0, 3, 4] = level.m_Tiles[1, 12, 7] = EditorObject.Elevator;
+                level.m_ExtraNumber[0, 3, 4] = level.m_ExtraNumber[1, 12, 7] = 1;
+                level.m_Tiles[1, 11, 4] = EditorObject.Hole;
+            });
+            PlayerObject below = m_Game.Run(() => Info.m_Players[0]), above = m_Game.Run(() => Info.m_Players[2]);
+            m_Game.Hold(20, Keys.Right, Keys.J);
+            Assert.True(m_Game.WaitUntil(() => below.QueryMap() == 1 && above.QueryMap() == 0, 300));
+        }
+
+        [Fact]
+        public void TheTimeoutFloodsTheEdgesWithBombs()
+        {
+            StartRound(level => { });
+            m_Game.Run(delegate ()
+            {
+                Info.m_TimeoutType = TimeoutType.Bombs;
+                Info.m_TimeUntilNextFlood = 0;
+            });
+            Assert.True(m_Game.WaitUntil(() => Info.m_GameBoard.GetTileObjectType(0, 0, 4) == ObjectType.Bomb ||
+                                              Info.m_GameBoard.GetTileObjectType(0, 7, 0) == ObjectType.Bomb, 10));
+        }
+
+        [Fact]
+        public void AMarkedTileBlocksTheWayAndUnmarks()
+        {
+            StartRound(level => { });
+            m_Game.Run(() => new MessageMarkAsMine { map = 0, tx = 3, ty = 4, mark = true }.Send());
+            Assert.True(m_Game.Run(() => Info.m_GameBoard.IsTileMarkedAsMine(0, 3, 4)));
+            m_Game.Hold(30, Keys.Right);
+            Assert.Equal(2, m_Game.Run(() => Info.m_Players[0].QueryTileX()));
+
+            m_Game.Run(() => new MessageMarkAsMine { map = 0, tx = 3, ty = 4, mark = false }.Send());
+            m_Game.Hold(30, Keys.Right);
+            Assert.True(m_Game.Run(() => Info.m_Players[0].QueryTileX()) > 2);
+        }
     }
 }
