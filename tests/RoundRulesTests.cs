@@ -103,7 +103,8 @@ namespace CymeVan.Tests
             PlayerObject loser = m_Game.Run(() => Info.m_Players[2]), winner = m_Game.Run(() => Info.m_Players[0]);
             m_Game.Run(() => new MessageSetOnFire { player = 2, map = loser.QueryMap(), tx = loser.QueryTileX(), ty = loser.QueryTileY() }.Send());
 
-            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null, 1500));
+            Assert.True(m_Game.WaitUntil(() => loser.m_IsAGhost, 900));
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null, 600));
             Assert.Equal(1, winner.m_Wins);
             Assert.Equal(0, loser.m_Wins);
             Assert.False(m_Game.Run(() => Info.m_RoundStarted));
@@ -201,6 +202,27 @@ namespace CymeVan.Tests
             m_Game.Run(() => new MessageMarkAsMine { map = 0, tx = 3, ty = 4, mark = false }.Send());
             m_Game.Hold(30, Keys.Right);
             Assert.True(m_Game.Run(() => Info.m_Players[0].QueryTileX()) > 2);
+        }
+    
+        [Fact]
+        public void HoldingTheBombButtonWithGasTrailsOnPoursATrailThenDropsTheBomb()
+        {
+            StartRound(level => { });
+            m_Game.Run(() => Info.m_FluidModeOn = true);
+            m_Game.Hold(40, Keys.A, Keys.Right);
+            // Power 1 gives three fluid tiles, of which all but two are poured.
+            Assert.True(m_Game.Run(() => Info.m_GameBoard.IsTileFluidFilled(0, 2, 4)));
+            Assert.False(m_Game.Run(() => Info.m_GameBoard.IsTileFluidFilled(0, 4, 4)));
+            Assert.True(m_Game.WaitUntil(() => Info.m_ObjectManager.CountBombsByPlayer(0) == 1));
+        }
+
+        [Fact]
+        public void TabTogglesTheNameTags()
+        {
+            StartRound(level => { });
+            bool shown = m_Game.Run(() => global.m_ShowNames);
+            m_Game.Press(Keys.Tab);
+            Assert.NotEqual(shown, m_Game.Run(() => global.m_ShowNames));
         }
     }
 }
