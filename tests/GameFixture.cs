@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -121,6 +122,17 @@ namespace CymeVan.Tests
             Assert.True(WaitUntil(() => Screen<Screen_PressStart>() != null));
             Press(Keys.Enter, Keys.Enter);
             Assert.True(WaitUntil(() => Screen<Screen_MainMenu>() != null));
+        }
+
+        /// <summary>Moves the keyboard's selection on the top menu to the entry, then selects it.</summary>
+        public void Choose(string entry)
+        {
+            MenuScreen menu = Run(() => (MenuScreen)Program.game.screenManager.GetScreens().Last());
+            int moves = Run(() => menu.MenuEntries.IndexOf(entry) - menu.selectedEntry[global.m_KeyboardControllerNumber]);
+            Assert.True(Run(() => menu.MenuEntries.Contains(entry)), entry);
+            for (int i = 0; i < Math.Abs(moves); i++)
+                Press(moves > 0 ? Keys.Down : Keys.Up);
+            Press(Keys.Enter);
         }
 
         /// <summary>Main menu, Play Game: the lobby, with the keyboard player on slot 6.</summary>
