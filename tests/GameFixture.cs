@@ -100,13 +100,23 @@ namespace CymeVan.Tests
         static readonly List<Keys> s_Keys = (List<Keys>)typeof(Keyboard)
             .GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
+        public void KeyDown(params Keys[] keys)
+        {
+            Run(() => s_Keys.AddRange(keys));
+        }
+
+        public void KeyUp(params Keys[] keys)
+        {
+            Run(() => s_Keys.RemoveAll(k => Array.IndexOf(keys, k) >= 0));
+            Frames(2);
+        }
+
         /// <summary>Holds the keys down for the given frames, then lets them go.</summary>
         public void Hold(int frames, params Keys[] keys)
         {
-            Run(() => s_Keys.AddRange(keys));
+            KeyDown(keys);
             Frames(frames);
-            Run(() => s_Keys.RemoveAll(k => Array.IndexOf(keys, k) >= 0));
-            Frames(2);
+            KeyUp(keys);
         }
 
         public void Press(params Keys[] keys)
