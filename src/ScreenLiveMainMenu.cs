@@ -68,20 +68,21 @@ namespace CymeVan
                 // nothing is built until the state changes again.
                 if ( MenuEntries != null )
                 {
-                    // Every case clears first, so entries from the previous state never carry
-                    // over. Empty has no case and leaves the entries as they are.
+                    // Every case removes the old entries with their callbacks first, so entries
+                    // from the previous state never carry over. Empty has no case and leaves the
+                    // entries as they are.
                     switch (state)
                     {
                         case LiveMainMenuState.SignedOut:
                             {
-                                MenuEntries.Clear();
+                                while (MenuEntries.Count > 0) RemoveMenuEntry(0);
                                 AddMenuEntry("Sign In", OnSelect_SignIn);
                             }
                             break;
 
                         case LiveMainMenuState.SignedInLocal:
                             {
-                                MenuEntries.Clear();
+                                while (MenuEntries.Count > 0) RemoveMenuEntry(0);
                                 AddMenuEntry("Create System Link Session", OnSelect_SystemLink_CreateSession);
                                 AddMenuEntry("Join System Link Session", OnSelect_SystemLink_JoinSession);
                             }
@@ -89,7 +90,7 @@ namespace CymeVan
 
                         case LiveMainMenuState.SignedInLive:
                             {
-                                MenuEntries.Clear();
+                                while (MenuEntries.Count > 0) RemoveMenuEntry(0);
                                 AddMenuEntry("Quick Match", OnSelect_Live_QuickMatch);
                                 AddMenuEntry("Create Xbox LIVE Session", OnSelect_Live_CreateSession);
                                 AddMenuEntry("Join Xbox LIVE Session", OnSelect_Live_JoinSession);
@@ -270,6 +271,11 @@ namespace CymeVan
         {
             // B on this menu leaves the screen; no session has been started at this point.
             ExitScreen();
+        }
+
+        protected override void OnSelectEntry(int entryIndex, int controller)
+        {
+            m_LastControllerToPressAMenuButton = controller;
         }
 
         #endregion

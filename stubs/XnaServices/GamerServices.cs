@@ -76,8 +76,8 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public PlayerIndex PlayerIndex { get; private set; }
 
-        /// <summary>Local profiles only: there is no LIVE service to sign in to.</summary>
-        public bool IsSignedInToLive { get { return false; } }
+        /// <summary>Signed in to the in-process stand-in of LIVE sessions (Net.cs).</summary>
+        public bool IsSignedInToLive { get { return true; } }
 
         public GamerPresence Presence { get { return m_Presence; } }
 

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
+using Xunit;
+
+namespace CymeVan.Tests
+{
+    /// <summary>
+    /// Play Online behind its gates, and a round hosted in a System Link session whose messages
+    /// travel as packets through the session.
+    /// </summary>
+    [Collection("game")]
+    public class NetworkTests : IDisposable
+    {
+        readonly GameFixture m_Game;
+
+        public NetworkTests(GameFixture game)
+        {
+            m_Game = game;
+        }
+
+        public void Dispose()
+        {
+            m_Game.Run(delegate ()
+            {
+                Guide.IsTrialMode = true;
+                foreach (SignedInGamer gamer in Gamer.SignedInGamers.ToArray())
+                    Gamer.SignedInGamers.Remove(gamer);
+            });
+            m_Game.ToMainMenu();
+        }
+
+        static GameInfo Info { get { return global.m_ActiveGameInfo; } }
+
+        string Box()
+        {
+            string message = m_Game.Find<MessageBoxScreen>().m_Message;
+            m_Game.Press(Keys.Enter);
+            return message;
+        }
+
+        [Fact]
+        public void PlayOnlineIsGatedThenHostsARoundWhoseBombRequestIsAnsweredByPacket()
+        {
+            m_Game.ToMainMenu();
+            m_Game.Choose("Play Online");
+            Assert.Equal("Online play not available in trial mode.", Box());
+
+            m_Game.Run(() => Guide.IsTrialMode = false);
+            m_Game.Choose("Play Online");
+            Assert.Equal("You must sign in to play network games.", Box());
+
+            // The keyboard is the fourth controller, so it gets the fourth profile.
+            m_Game.Run(delegate ()
+            {
+                for (int i = 0; i < 4; i++)
+                    Guide.ShowSignIn(1, false);
+            });
+            Assert.Equal("Primary player has signed in a profile.", Box());
+            m_Game.Choose("Play Online");
+            Assert.NotNull(m_Game.Find<ScreenLiveMainMenu>());
+            m_Game.Frames(2);
+            m_Game.Choose("Create System Link Session");
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
+            NetworkSession session = m_Game.Run(() => Info.m_NetworkSession);
+            Assert.NotNull(session);
+            Assert.True(m_Game.Run(() => session.IsHost && Info.m_GameServer));
+            Assert.Equal(4, m_Game.Run(() => session.AllGamers.Count));
+
+            AvailableNetworkSessionCollection found = m_Game.Run(() => NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.SystemLink, 1, null, null, null)));
+            Assert.Single(found);
+            Assert.Empty(m_Game.Run(() => NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.PlayerMatch, 1, null, null, null))));
+
+            PlayerObject host = Assert.Single(m_Game.Run(() => Info.m_Players.Where(p => p != null).ToArray()));
+            Assert.Equal(6, host.m_ControllerNum);
+            m_Game.Choose("Start Game");
+            m_Game.Press(Keys.Enter);
+            Assert.True(m_Game.WaitUntil(() => Info.m_RoundStarted && GameFixture.Screen<Screen_InGame_Lobby>() == null));
+
+            m_Game.Press(Keys.A);
+            Assert.True(m_Game.WaitUntil(() => Info.m_ObjectManager.CountBombsByPlayer(host.QueryPlayerNum()) == 1));
+            Assert.False(m_Game.Run(() => session.LocalGamers[0].IsDataAvailable));
+        }
+    }
+}
