@@ -75,7 +75,7 @@ namespace CymeVan
                     text.Length = 0;
                     text.Append("Credits");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + 200, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Gray);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Gray, false);
                     // Role labels move down 25 pixels and names move 50. This leaves a gap between
                     // credit blocks, with a sprite drawn 16 pixels above each block's baseline.
                     TOPEXTRA += 50;
@@ -92,14 +92,14 @@ namespace CymeVan
                     text.Length = 0;
                     text.Append("Code:");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 25;
 
                     text.Length = 0;
                     text.Append("Alex Carter");
                     // Names are indented POSTNAME pixels right of their role label.
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + POSTNAME, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 50;
 
                     FRAME_TIME = 1f / 6f;
@@ -110,13 +110,13 @@ namespace CymeVan
                     text.Length = 0;
                     text.Append("Art:");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 25;
 
                     text.Length = 0;
                     text.Append("Sam Rivers");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + POSTNAME, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 50;
 
                     FRAME_TIME = 1f / 6f;
@@ -126,13 +126,13 @@ namespace CymeVan
                     text.Length = 0;
                     text.Append("Music, Sound, Voice:");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 25;
 
                     text.Length = 0;
                     text.Append("Jordan Blake");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + POSTNAME, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 50;
 
                     // Bomb animation
@@ -145,13 +145,13 @@ namespace CymeVan
                     text.Length = 0;
                     text.Append("Box Art:");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 25;
 
                     text.Length = 0;
                     text.Append("Casey Morgan");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + POSTNAME, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 50;
 
                     FRAME_TIME = 1f / 6f;
@@ -161,26 +161,26 @@ namespace CymeVan
                     text.Length = 0;
                     text.Append("Additional Art:");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 25;
 
                     text.Length = 0;
                     text.Append("Taylor Reed");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + POSTNAME, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 25;
                 
                     text.Length = 0;
                     text.Append("Robin Hale");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA + POSTNAME, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     // A larger 100 pixel gap separates the last name from the footer line.
                     TOPEXTRA += 100;
 
                     text.Length = 0;
                     text.Append("Visit us at www.gamestudio.example");
                     oPos = new Vector2(LEFTMARGIN + LEFTEXTRA, TOPMARGIN + TOPEXTRA);
-                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black);
+                    ScreenManager.DrawTextWithSymbols(oPos, text, ScreenManager.GameFont, Color.White, Color.Black, false);
                     TOPEXTRA += 15;
                 
                     FRAME_TIME = 1f / 6f;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
@@ -82,6 +83,25 @@ namespace CymeVan.Tests
                 Guide.IsTrialMode = true;
                 Program.game.m_SaveGameRequested = false;
             });
+        }
+
+        [Fact]
+        public void ControlsHowToPlayAndCreditsDrawEachOfTheirPages()
+        {
+            ToOptions();
+            foreach (string entry in new[] { "Controls", "How to Play", "Credits" })
+            {
+                m_Game.Choose(entry);
+                for (int page = 0; page < 3; page++)
+                {
+                    m_Game.Frames(3);
+                    m_Game.Press(Keys.Down);
+                }
+                GameScreen top = m_Game.Run(() => Program.game.screenManager.GetScreens().Last());
+                m_Game.Press(Keys.Escape);
+                Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_Options>() == Program.game.screenManager.GetScreens().Last()));
+                Assert.IsNotType<Screen_Options>(top);
+            }
         }
 
         [Fact]
