@@ -41,6 +41,18 @@ namespace CymeVan.Tests
             return message;
         }
 
+        /// <summary>Passes the trial check and signs a profile in on every controller, the keyboard's too.</summary>
+        void SignIn()
+        {
+            m_Game.Run(delegate ()
+            {
+                Guide.IsTrialMode = false;
+                for (int i = 0; i < 4; i++)
+                    Guide.ShowSignIn(1, false);
+            });
+            Assert.Equal("Primary player has signed in a profile.", Box());
+        }
+
         [Fact]
         public void PlayOnlineIsGatedThenHostsARoundWhoseBombRequestIsAnsweredByPacket()
         {
@@ -52,13 +64,8 @@ namespace CymeVan.Tests
             m_Game.Choose("Play Online");
             Assert.Equal("You must sign in to play network games.", Box());
 
-            // The keyboard is the fourth controller, so it gets the fourth profile.
-            m_Game.Run(delegate ()
-            {
-                for (int i = 0; i < 4; i++)
-                    Guide.ShowSignIn(1, false);
-            });
-            Assert.Equal("Primary player has signed in a profile.", Box());
+            // The keyboard is the fourth controller, so it takes the fourth profile.
+            SignIn();
             m_Game.Choose("Play Online");
             Assert.NotNull(m_Game.Find<ScreenLiveMainMenu>());
             m_Game.Frames(2);
@@ -82,6 +89,39 @@ namespace CymeVan.Tests
             m_Game.Press(Keys.A);
             Assert.True(m_Game.WaitUntil(() => Info.m_ObjectManager.CountBombsByPlayer(host.QueryPlayerNum()) == 1));
             Assert.False(m_Game.Run(() => session.LocalGamers[0].IsDataAvailable));
+        }
+
+        [Fact]
+        public void JoinAndQuickMatchJoinASessionHostedElsewhereInTheProcess()
+        {
+            m_Game.ToMainMenu();
+            SignIn();
+            foreach (NetworkSessionType type in new[] { NetworkSessionType.SystemLink, NetworkSessionType.PlayerMatch })
+            {
+                NetworkSession host = m_Game.Run(() => NetworkSession.EndCreate(NetworkSession.BeginCreate(type, 1, 8, 0, null, null, null)));
+                m_Game.Choose("Play Online");
+                m_Game.Frames(2);
+                if (type == NetworkSessionType.SystemLink)
+                {
+                    m_Game.Choose("Join System Link Session");
+                    Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<SearchResultsScreen>()?.MenuEntries.Count == 1));
+                    m_Game.Choose("Session 1");
+                }
+                else
+                {
+                    m_Game.Choose("Quick Match");
+                }
+                Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
+                NetworkSession joined = m_Game.Run(() => Info.m_NetworkSession);
+                Assert.False(m_Game.Run(() => joined.IsHost));
+                Assert.True(m_Game.Run(() => Info.m_GameClient));
+                Assert.Equal(5, m_Game.Run(() => joined.AllGamers.Count));
+
+                // The host leaving ends the session, and the game returns to the main menu.
+                m_Game.Run(() => host.Dispose());
+                Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_MainMenu>() != null));
+                Assert.Null(m_Game.Run(() => Info.m_NetworkSession));
+            }
         }
     }
 }
