@@ -11,6 +11,7 @@ namespace CymeVan
     {
         NetworkSessionType m_SessionType;
         AvailableNetworkSessionCollection m_AvailableSessions;
+        int m_ControllerThatJoined = -1;
 
         public SearchResultsScreen(NetworkSessionType sessionType)
         {
@@ -48,6 +49,7 @@ namespace CymeVan
 
         void OnSelect_Join(object sender, MenuInputEventArgs e)
         {
+            m_ControllerThatJoined = e.controller;
             try
             {
                 IAsyncResult result = NetworkSession.BeginJoin(m_AvailableSessions[selectedEntry[e.controller]], null, null);
@@ -81,7 +83,7 @@ namespace CymeVan
 
             if (networkSession != null)
             {
-                LoadingScreen.Load(ScreenManager, LoadGameplayScreen, false, networkSession, -1);
+                LoadingScreen.Load(ScreenManager, LoadGameplayScreen, false, networkSession, m_ControllerThatJoined);
             }
         }
 

@@ -53,6 +53,19 @@ namespace CymeVan.Tests
             Assert.Equal("Primary player has signed in a profile.", Box());
         }
 
+        /// <summary>Updates the host's session and reads its packets until one is a T that matches.</summary>
+        static bool HostReceives<T>(NetworkSession host, Func<T, bool> match) where T : NetMessage
+        {
+            host.Update();
+            while (host.LocalGamers[0].IsDataAvailable)
+            {
+                host.LocalGamers[0].ReceiveData(XNANetMessages.packetReader, out NetworkGamer sender);
+                if (XNANetMessages.CreateNetMessage(XNANetMessages.packetReader) is T message && match(message))
+                    return true;
+            }
+            return false;
+        }
+
         [Fact]
         public void PlayOnlineIsGatedThenHostsARoundWhoseBombRequestIsAnsweredByPacket()
         {
@@ -116,6 +129,9 @@ namespace CymeVan.Tests
                 Assert.False(m_Game.Run(() => joined.IsHost));
                 Assert.True(m_Game.Run(() => Info.m_GameClient));
                 Assert.Equal(5, m_Game.Run(() => joined.AllGamers.Count));
+
+                // The lobby asks the host to add a player for the keyboard that joined.
+                Assert.True(m_Game.WaitUntil(() => HostReceives<MessageAddPlayer>(host, m => m.controllernum == 6)));
 
                 // The host leaving ends the session, and the game returns to the main menu.
                 m_Game.Run(() => host.Dispose());
