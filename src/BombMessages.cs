@@ -28,9 +28,12 @@ public static class BombMessages
 
 	public static void RemovePlayer(int playernum)
 	{
+		// an empty slot, or one already removed, has nobody left to remove
+		if (global.m_ActiveGameInfo.m_Players[playernum] == null)
+			return;
+
 		// tell the whole world this player is gone
-		if (global.m_ActiveGameInfo.m_Players[playernum] != null)
-            global.m_ActiveGameInfo.m_Players[playernum].MarkToBeDeleted();
+		global.m_ActiveGameInfo.m_Players[playernum].MarkToBeDeleted();
 
         if (!global.m_ActiveGameInfo.m_GameClient)
         {

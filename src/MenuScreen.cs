@@ -100,7 +100,8 @@ namespace CymeVan
             return menuEntries.Count - 1;
         }
         /// <summary>
-        /// Removes the same index from every parallel list, so later entries shift down by one.
+        /// Removes the same index from every parallel list, so later entries shift down by one. A
+        /// selection past the new end moves to the last entry.
         /// </summary>
         public void RemoveMenuEntry(int index)
         {
@@ -110,6 +111,11 @@ namespace CymeVan
             Callbacks_OnRight.RemoveAt(index);
             ToolTips.RemoveAt(index);
             IsDisabled.RemoveAt(index);
+            for (int i = 0; i < 4; i++)
+            {
+                if (selectedEntry[i] >= menuEntries.Count)
+                    selectedEntry[i] = Math.Max(menuEntries.Count - 1, 0);
+            }
         }
         /// <summary>
         /// Only the callback lists are emptied. Afterwards their Count is zero, so a left, right or

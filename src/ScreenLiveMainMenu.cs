@@ -421,7 +421,16 @@ namespace CymeVan
         /// </summary>
         void QuickMatchSearchCompleted(object sender, OperationCompletedEventArgs e)
         {
-            AvailableNetworkSessionCollection availableSessions = NetworkSession.EndFind(e.AsyncResult);
+            AvailableNetworkSessionCollection availableSessions = null;
+            try
+            {
+                availableSessions = NetworkSession.EndFind(e.AsyncResult);
+            }
+            catch (NetworkException ex)
+            {
+                // A search that failed finds no sessions, so the "No matches" box below shows.
+                System.Console.WriteLine("Failed to search for session:  " + ex.Message);
+            }
 
             // A null collection and an empty one both lead to the "No matches" box.
             if (availableSessions != null && availableSessions.Count > 0)

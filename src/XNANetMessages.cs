@@ -36,8 +36,9 @@ namespace CymeVan
 						
 						int remoteIndex = -1;
 						// remoteIndex stays -1 for host senders. For others it is the sender's
-						// position in AllGamers, or Count if the sender is not found.
-						if (!sender.IsHost)
+						// position in AllGamers, or Count if the sender is not found, as when it
+						// left the session after sending and the receive gives no sender.
+						if (sender == null || !sender.IsHost)
 						{
 							int i = 0;
 							for (; i < networkSession.AllGamers.Count; ++i)

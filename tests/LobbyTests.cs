@@ -85,6 +85,15 @@ namespace CymeVan.Tests
         }
 
         [Fact]
+        public void ALeaveForAnEmptySlotRemovesNobody()
+        {
+            m_Game.ToLobby();
+            int empty = m_Game.Run(() => System.Array.IndexOf(Info.m_Players, null));
+            m_Game.Run(() => new MessagePlayerLeft { player = empty }.Send());
+            Assert.Equal(new[] { 6 }, Players().Select(p => p.m_ControllerNum));
+        }
+
+        [Fact]
         public void EscapeLeavesTheLobbyForTheMainMenu()
         {
             m_Game.ToLobby();

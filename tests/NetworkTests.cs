@@ -105,6 +105,46 @@ namespace CymeVan.Tests
         }
 
         [Fact]
+        public void TheHostReadsAPacketFromAGamerWhoLeftAfterSendingIt()
+        {
+            m_Game.ToMainMenu();
+            SignIn();
+            m_Game.Choose("Play Online");
+            m_Game.Frames(2);
+            m_Game.Choose("Create System Link Session");
+            Assert.True(m_Game.WaitUntil(() => GameFixture.Screen<Screen_InGame_Lobby>() != null));
+            m_Game.Run(delegate ()
+            {
+                AvailableNetworkSessionCollection found = NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.SystemLink, 1, null, null, null));
+                NetworkSession guest = NetworkSession.EndJoin(NetworkSession.BeginJoin(found[0], null, null));
+                PacketWriter writer = new PacketWriter();
+                new MessageAddPlayer { gamertag = "Guest", name = "Guest" }.WritePacket(writer);
+                guest.LocalGamers[0].SendData(writer, SendDataOptions.ReliableInOrder);
+                guest.Dispose();
+            });
+            Assert.True(m_Game.WaitUntil(() => Info.m_Players.Any(p => p != null && p.m_Name == "Guest")));
+        }
+
+        [Fact]
+        public void SigningOutInTheLiveMenuLeavesTheSelectionOnSignIn()
+        {
+            m_Game.ToMainMenu();
+            SignIn();
+            m_Game.Choose("Play Online");
+            m_Game.Frames(2);
+            m_Game.Press(Keys.Down, Keys.Down, Keys.Down, Keys.Down);
+            m_Game.Run(delegate ()
+            {
+                foreach (SignedInGamer gamer in Gamer.SignedInGamers.ToArray())
+                    Gamer.SignedInGamers.Remove(gamer);
+            });
+            m_Game.Frames(2);
+            ScreenLiveMainMenu menu = m_Game.Find<ScreenLiveMainMenu>();
+            Assert.Equal(new[] { "Sign In" }, m_Game.Run(() => menu.MenuEntries.ToArray()));
+            Assert.Equal(new[] { 0, 0, 0, 0 }, m_Game.Run(() => menu.selectedEntry.ToArray()));
+        }
+
+        [Fact]
         public void JoinAndQuickMatchJoinASessionHostedElsewhereInTheProcess()
         {
             m_Game.ToMainMenu();
