@@ -264,8 +264,8 @@ namespace CymeVan
 			int z = (int)m_PosZ;
 			if(m_Type == ObjectType.Elevator)
 				z -= 4;
-			// Folds Z into the range of one floor height: for example with a floor height of 64, Z
-			// 70 becomes 6 and Z 60 becomes -4.
+			// Folds Z into the range of one floor height below 0: for example with a floor height
+			// of 64, Z 70 becomes -58, Z 60 becomes -4 and Z 64 becomes 0.
 			while(z > 0)
 				z -= global.LEVEL2_Z;
 			// Objects up to 32 units below a floor boundary are cut from the bottom by twice that

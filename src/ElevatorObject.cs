@@ -178,9 +178,9 @@ namespace CymeVan
 		{
 			if (m_TimeToMove != -1.0f)
 			{
-				// While a move is scheduled this returns now minus the scheduled time, which is
-				// zero or negative.
-				return game.m_ActiveGameInfo.m_TimeSinceRoundStarted - m_TimeToMove;
+				// While a move is scheduled this returns the time left until it, at most
+				// ELEVATORDELAY.
+				return m_TimeToMove - game.m_ActiveGameInfo.m_TimeSinceRoundStarted;
 			}
 
 			return m_TimeBeforeNextMove + ELEVATORDELAY;

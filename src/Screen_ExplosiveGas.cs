@@ -172,9 +172,10 @@ namespace CymeVan
                                     // gives the pad index. For example, slots 2 and 3 both map to
                                     // PlayerIndex.Two. AI players and players without a controller
                                     // are skipped, so only a human's missing pad pauses the game.
+                                    // Slots 8 and 9 are keyboard layouts with no pad behind them.
                                     int controller = global.m_ActiveGameInfo.m_Players[i].m_ControllerNum / 2;
 
-                                    if (GamePad.GetState((PlayerIndex)controller).IsConnected == false)
+                                    if (controller < 4 && GamePad.GetState((PlayerIndex)controller).IsConnected == false)
                                     {
                                         m_RequestPause = true;
                                     }
@@ -319,8 +320,8 @@ namespace CymeVan
 
             ++m_UpdateCount;
 
-            // Presence is set every Update, so it replaces the paused presence as soon as the
-            // options screen closes.
+            // Presence is set every Update, except while a local match is paused, so it replaces
+            // the paused presence as soon as the options screen closes.
             if (global.m_ActiveGameInfo.m_OnlineMatch == true)
             {
                 if (global.m_ActiveGameInfo.m_RoundStarted == true)
@@ -346,7 +347,7 @@ namespace CymeVan
                     }
                 }
             }
-            else
+            else if (KeyInput.DEBUG_ISPAUSED == false)
             {
                 if (global.m_ActiveGameInfo.m_RoundStarted == true)
                 {
@@ -655,7 +656,7 @@ namespace CymeVan
                 ScreenManager.SpriteBatch.Draw(Program.game.OverlayTop, mapPos.ToInt(), srcRect, Color.White, 0, origin, bgDrawSCALE, SpriteEffects.None, 1 /* opaque */);
 
                 mapPos = new Vector2(0, global.LEVEL2_Z);
-                mapPos *= spriteDrawSCALE * bgDrawSCALE;
+                mapPos *= bgDrawSCALE;
                 mapPos.X += global.PLAYAREA_X;
                 mapPos.Y += global.PLAYAREA_Y;
 
