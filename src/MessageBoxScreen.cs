@@ -257,9 +257,10 @@ namespace CymeVan
         /// </summary>
         void MBResult_DisableSaving(object sender, MessageBoxEventArgs e)
         {
-            // The request flags are already false by now, so with no device nothing opens the
-            // selector again.
+            // The request flags are already false by now. With no device and no save controller,
+            // a later request opens no selector: saving stays off until a controller is set again.
             @global.m_StorageDevice = null;
+            @global.m_ControllerForSaveGame = -1;
         }
 
         /// <summary>
@@ -455,7 +456,8 @@ namespace CymeVan
                     m_LastStringShownTime = 0.0;
                 }
 
-                screenManager.DrawString(m_Strings[0], messagePosition, Color.Black, Color.White);
+                if (m_NumStrings > 0)
+                    screenManager.DrawString(m_Strings[0], messagePosition, Color.Black, Color.White);
             }
             screenManager.SpriteBatch.End();
         }

@@ -69,9 +69,9 @@ namespace CymeVan
                         // Save the game data in a file called "savegame.bin"
                         string savegamefile = "savegame.bin";
                         // FileMode.Create truncates an existing save, so a failure mid-write
-                        // leaves a partial file.
-                        Stream stream = container.OpenFile(savegamefile, FileMode.Create);
-                        BinaryWriter writer = new BinaryWriter(stream);
+                        // leaves a partial file. Writer and stream are closed on that path too.
+                        using Stream stream = container.OpenFile(savegamefile, FileMode.Create);
+                        using BinaryWriter writer = new BinaryWriter(stream);
                         writer.Write(m_CurrentSaveFileVersion);
                         writer.Write(SoundPlayer.m_Volume_Music);
                         writer.Write(SoundPlayer.m_Volume_SoundEffects);

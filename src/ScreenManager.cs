@@ -634,7 +634,7 @@ namespace CymeVan
                     // Each symbol glyph is scaled so its height matches the text line height. For
                     // example, a text height of 28 against a glyph height of 56 gives a scale of
                     // 0.5, and the cursor then advances by half the glyph's width.
-                    float scale = textdims.Y / symboldims.Y;
+                    float scale = symboldims.Y == 0 ? 0 : textdims.Y / symboldims.Y;
                     symboldims *= scale;
                     Vector2 origin = new Vector2(0, 0);
                     SpriteBatch.DrawString(usefont, symbollet, actualposition, Color.White, 0, origin, scale, SpriteEffects.None, 0);

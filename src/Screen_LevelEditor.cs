@@ -182,6 +182,7 @@ namespace CymeVan
         public override void UnloadContent()
         {
             m_Content.Unload();
+            m_WhitePixelTexture.Dispose();
             global.m_InLevelEditor = false;
         }
 
@@ -1056,7 +1057,7 @@ namespace CymeVan
                     global.m_StringBuilder.Append((char)((num / 10) + '0'));
                     global.m_StringBuilder.Append((char)((num % 10) + '0'));
 
-                    Vector2 mysize = ScreenManager.MenuFont.MeasureString(global.m_StringBuilder);
+                    Vector2 mysize = ScreenManager.ToolTipFont.MeasureString(global.m_StringBuilder) * global.SCALE;
 
 
                     ScreenManager.SpriteBatch.DrawString(ScreenManager.ToolTipFont, global.m_StringBuilder,

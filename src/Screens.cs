@@ -316,7 +316,7 @@ namespace CymeVan
             Byte fade = TransitionAlpha;
 
             Color color = new Color(fade, fade, fade);
-            Color scaleColor = color * ((float)fade);
+            Color scaleColor = color * (fade / 255.0f);
 
             ScreenManager.MySpriteBatchBegin(SpriteSortMode.Deferred, SpriteBlendMode.AlphaBlend);
             ScreenManager.SpriteBatch.Draw(Program.game.m_BackgroundTexture, fullscreen, color);

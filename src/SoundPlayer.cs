@@ -296,10 +296,13 @@ namespace CymeVan
             }
             catch
             {
-                // On any failure all three audio objects are cleared, so the game keeps running
-                // without sound instead of crashing.
+                // On any failure the audio objects made so far are released and all three are
+                // cleared, so the game keeps running without sound instead of crashing.
                 MyAssert.assert(false);
 
+                if (soundbank != null) soundbank.Dispose();
+                if (wavebank != null) wavebank.Dispose();
+                if (engine != null) engine.Dispose();
                 engine = null;
                 wavebank = null;
                 soundbank = null;
