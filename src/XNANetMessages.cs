@@ -29,6 +29,11 @@ namespace CymeVan
                     // Read a single network packet.
                     localGamer.ReceiveData(packetReader, out sender);
 
+                    // A gamer who left after sending has no sender and no machine to answer, and
+                    // its players are already gone, so its packet is dropped.
+                    if (sender == null)
+                        continue;
+
                     if (isFirst)
                     {
                         // Create a single message out of the packet.
@@ -36,9 +41,8 @@ namespace CymeVan
 						
 						int remoteIndex = -1;
 						// remoteIndex stays -1 for host senders. For others it is the sender's
-						// position in AllGamers, or Count if the sender is not found, as when it
-						// left the session after sending and the receive gives no sender.
-						if (sender == null || !sender.IsHost)
+						// position in AllGamers, or Count if the sender is not found.
+						if (!sender.IsHost)
 						{
 							int i = 0;
 							for (; i < networkSession.AllGamers.Count; ++i)

@@ -105,7 +105,7 @@ namespace CymeVan.Tests
         }
 
         [Fact]
-        public void TheHostReadsAPacketFromAGamerWhoLeftAfterSendingIt()
+        public void TheHostDropsAPacketFromAGamerWhoLeftAfterSendingIt()
         {
             m_Game.ToMainMenu();
             SignIn();
@@ -122,7 +122,9 @@ namespace CymeVan.Tests
                 guest.LocalGamers[0].SendData(writer, SendDataOptions.ReliableInOrder);
                 guest.Dispose();
             });
-            Assert.True(m_Game.WaitUntil(() => Info.m_Players.Any(p => p != null && p.m_Name == "Guest")));
+            m_Game.Frames(10);
+            Assert.NotNull(m_Game.Find<Screen_InGame_Lobby>());
+            Assert.DoesNotContain(m_Game.Run(() => Info.m_Players.ToArray()), p => p != null && p.m_Name == "Guest");
         }
 
         [Fact]
